@@ -440,6 +440,8 @@ namespace TaurusDatamatrixGenerator
                     {
                         ClassFunc.ShowAlert(NSAlertStyle.Warning, "", "COPIES TO DO NOT VALID");
                     }
+                    // The copies field follows the unlimited state set above, as a click on it does.
+                    cbUnlimited_Click(sender);
 
 
                     string preview_img_path = Path.Combine(Directory.GetCurrentDirectory(), "preview.png");
