@@ -177,7 +177,7 @@ namespace AppKit
                     {
                         Console.WriteLine("window " + w.Title);
                         foreach (NSObject o in w.Objects)
-                            foreach (PropertyInfo p in o.GetType().GetProperties(Members).Where(p => p.IsDefined(typeof(OutletAttribute))))
+                            foreach (PropertyInfo p in Outlets(o))
                                 Console.WriteLine("  " + p.Name + ": " + Describe(p.GetValue(o)));
                     }
                     return true;
@@ -192,14 +192,17 @@ namespace AppKit
             foreach (NSWindow w in Enumerable.Reverse(windows).Where(w => w.Visible))
                 foreach (NSObject o in w.Objects)
                 {
-                    PropertyInfo p = o.GetType().GetProperty(name, Members);
-                    if (p != null && p.IsDefined(typeof(OutletAttribute)))
+                    PropertyInfo p = Outlets(o).FirstOrDefault(p => p.Name == name);
+                    if (p != null)
                         return (NSObject)p.GetValue(o);
                     if (o is NSControl c && c.Action == name)
                         return c;
                 }
             return null;
         }
+
+        static IEnumerable<PropertyInfo> Outlets(NSObject o) =>
+            o.GetType().GetProperties(Members).Where(p => p.IsDefined(typeof(OutletAttribute)));
 
         // Calls the target's [Action] method of the control's selector, with the control as sender.
         static void Send(NSControl control) =>
