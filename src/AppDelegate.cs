@@ -21,9 +21,9 @@ namespace TaurusDatamatrixGenerator
 
         public override bool ApplicationShouldHandleReopen(NSApplication sender, bool hasVisibleWindows)
         {
-            // Reopening from the Dock brings back the first window; this throws if the app has no
-            // windows at all.
-            sender.Windows[0].MakeKeyAndOrderFront(this);
+            // Reopening from the Dock brings back the first window, if the app still has one.
+            if (sender.Windows.Length > 0)
+                sender.Windows[0].MakeKeyAndOrderFront(this);
             return true;
         }
 

@@ -302,9 +302,8 @@ namespace TaurusDatamatrixGenerator
             if (panel.RunModal() == 1)
             {
                 tbCutFile_Outlet.StringValue = Path.GetFileNameWithoutExtension(panel.Filename);
-                // Spaces are changed to %20 so NSUrl.FromString accepts the path; no other
-                // characters are escaped.
-                cut_file_folder = "file://" + Path.GetDirectoryName(panel.Filename).Replace(" ", "%20");
+                // The folder is kept as a file URL, escaped so NSUrl.FromString accepts it.
+                cut_file_folder = NSUrl.FromFilename(Path.GetDirectoryName(panel.Filename)).AbsoluteString;
                 ClassFunc.SetAdvancedSettings(selected_language, DPI_val, laser_config_folder, cut_file_folder, svg_folder);
             }
         }
@@ -324,7 +323,7 @@ namespace TaurusDatamatrixGenerator
                 if (svg_folder != "auto")
                     panel.DirectoryUrl = NSUrl.FromString(svg_folder);
                 else
-                    panel.DirectoryUrl = NSUrl.FromString(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
+                    panel.DirectoryUrl = NSUrl.FromFilename(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
                 
                 // A return value of 1 means the user confirmed; cancelling leaves both the file
                 // and the settings unchanged.
@@ -333,7 +332,7 @@ namespace TaurusDatamatrixGenerator
                     // Export rebuilds the code from the current fields and writes it to the chosen
                     // file.
                     UpdateDatamatrix(panel.Filename);
-                    svg_folder = "file://" + Path.GetDirectoryName(panel.Filename).Replace(" ", "%20");
+                    svg_folder = NSUrl.FromFilename(Path.GetDirectoryName(panel.Filename)).AbsoluteString;
                     ClassFunc.SetAdvancedSettings(selected_language, DPI_val, laser_config_folder, cut_file_folder, svg_folder);
                 }
             }
@@ -356,7 +355,7 @@ namespace TaurusDatamatrixGenerator
             if (panel.RunModal() == 1)
             {
                 tbLaserParam_Outlet.StringValue = Path.GetFileNameWithoutExtension(panel.Filename);
-                laser_config_folder = "file://" + Path.GetDirectoryName(panel.Filename).Replace(" ", "%20");
+                laser_config_folder = NSUrl.FromFilename(Path.GetDirectoryName(panel.Filename)).AbsoluteString;
                 ClassFunc.SetAdvancedSettings(selected_language, DPI_val, laser_config_folder, cut_file_folder, svg_folder);
             }
         }
@@ -373,11 +372,11 @@ namespace TaurusDatamatrixGenerator
                 if (svg_folder != "auto")
                     panel.DirectoryUrl = NSUrl.FromString(svg_folder);
                 else
-                    panel.DirectoryUrl = NSUrl.FromString(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
+                    panel.DirectoryUrl = NSUrl.FromFilename(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
 
                 if (panel.RunModal() == 1)
                 {
-                    svg_folder = "file://" + Path.GetDirectoryName(panel.Filename).Replace(" ", "%20");
+                    svg_folder = NSUrl.FromFilename(Path.GetDirectoryName(panel.Filename)).AbsoluteString;
                     ClassFunc.SetAdvancedSettings(selected_language, DPI_val, laser_config_folder, cut_file_folder, svg_folder);
                     ClassDatamatrixParams to_code = new ClassDatamatrixParams();
                     // The file is opened as an SVG and decoded; what comes back is the type name

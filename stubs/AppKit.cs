@@ -2,6 +2,7 @@
 // Panels and alerts talk on standard input and output instead of the screen.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Foundation;
 
 namespace AppKit
@@ -107,12 +108,16 @@ namespace AppKit
         public NSUrl DirectoryUrl { get; set; }
         public string Filename { get; private set; }
 
-        // Prints the panel, then takes the next input line as the chosen path; an empty line is Cancel.
+        // Prints the panel, then takes the next input line as the chosen path, made absolute as Cocoa's is; an
+        // empty line is Cancel.
         public nint RunModal()
         {
             Console.WriteLine($"{GetType().Name} [{string.Join(", ", AllowedFileTypes ?? new string[0])}] in {DirectoryUrl}");
             Filename = Console.ReadLine();
-            return string.IsNullOrEmpty(Filename) ? 0 : 1;
+            if (string.IsNullOrEmpty(Filename))
+                return 0;
+            Filename = Path.GetFullPath(Filename);
+            return 1;
         }
     }
 

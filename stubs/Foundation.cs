@@ -15,6 +15,9 @@ namespace Foundation
     {
         string url;
         public static NSUrl FromString(string url) => new NSUrl { url = url };
+        // No URL for an empty path, such as a Desktop folder that this machine doesn't have.
+        public static NSUrl FromFilename(string path) => path == string.Empty ? null : new NSUrl { url = new Uri(path).AbsoluteUri };
+        public string AbsoluteString => url;
         public override string ToString() => url;
     }
 
